@@ -157,13 +157,10 @@ public static class PaginationHelper
             var n = Convert.ToInt32(qsPageSize);
         }
 
-        // The full path and query are taken with PageNumber stripped, then encoded, and each
-        // numbered link appends &PageNumber=i.
-        var url = $"{httpRequest.Path}{httpRequest.QueryString}";
-        if (url.Contains("PageNumber"))
-        {
-            url = QueryStringHelpers.RemoveQueryStringByKey(url, "PageNumber");
-        }
+        // The query is taken with PageNumber stripped and put after the path, PageNumber= goes
+        // last and the whole is encoded, so each link appends a page number.
+        var query = QueryStringHelpers.RemoveQueryStringByKey(httpRequest.QueryString.ToString(), "PageNumber");
+        var url = $"{httpRequest.Path}?{query}{(query.Length > 0 ? "&" : "")}PageNumber=";
 
         url = HtmlEncoder.Default.Encode(url);
 
@@ -177,7 +174,7 @@ public static class PaginationHelper
         }
         for (int i = 1; i <= pagination.PageCount; i++)
         {
-            sb.Append(string.Format("<li class='page-item {0}'><a class='page-link' href='{1}'>{2}</a></li>", i == pageNumber ? "active" : "", url + "&PageNumber=" + i.ToString(), i));
+            sb.Append(string.Format("<li class='page-item {0}'><a class='page-link' href='{1}'>{2}</a></li>", i == pageNumber ? "active" : "", url + i.ToString(), i));
         }
         // Equivalent to pageNumber < PageCount.
         if (pagination.PageCount - pageNumber >= 1)
