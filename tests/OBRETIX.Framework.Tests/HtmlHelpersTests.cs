@@ -68,6 +68,8 @@ public class HtmlHelpersTests
 
         var multi = HtmlHelpers.MultiSelectList("M", items, new List<int> { 1, 3 }).Value;
         Assert.Equal("<select class='cselect2 form-control' multiple='multiple' name='M' ><option value='1' selected='selected'>Item 1</option><option value='2' >Item 2</option><option value='3' selected='selected'>Item 3</option></select>", multi);
+        Assert.Equal("<select class='cselect2 form-control' multiple='multiple' name='M' ><option value='-1' >Item -1</option><option value='0' >Item 0</option><option value='1' selected='selected'>Item 1</option></select>", HtmlHelpers.MultiSelectList("M", Items("-1", "0", "1"), new List<int> { 1 }).Value);
+        Assert.DoesNotContain("selected", HtmlHelpers.MultiSelectList("M", Items("-1", "0")).Value);
 
         var byId = HtmlHelpers.CustomSelectElementById("sid", "cls", Items("1", "2"), 2).Value;
         Assert.Equal("<select class='cls' id='sid'><option value='1' >Item 1</option><option value='2' selected='selected'>Item 2</option></select>", byId);

@@ -87,6 +87,7 @@ public class PaginationTests
         Assert.All(Hrefs(html), href => Assert.StartsWith("/orders?Status=1&PageNumber=", href));
         Assert.Equal(new[] { "1", "5", "1", "4", "5", "6", "7", "8", "11", "7", "11" }, Hrefs(html).Select(h => h.Split('=').Last()));
         Assert.Contains("<li class='page-item active'><a class='page-link' href='/orders?Status=1&amp;PageNumber=6'>6</a></li>", html);
+        Assert.Equal("/orders?Name=Tom%20%26%20Jerry&PageNumber=2", Hrefs(Bound(1, 5, 53).Pagination(Request("/orders", "?Name=Tom%20%26%20Jerry")).Value).Last(h => h.EndsWith("=2")));
 
         Assert.Equal(new[] { "«", "‹", "1", "2", "3", "4", "5", "6", "7", "›", "»" }, Labels(Bound(4, 5, 35).Pagination(Request("/orders")).Value));
         Assert.Equal(new[] { "1", "2", "3", "...", "7", "›", "»" }, Labels(Bound(1, 5, 35).Pagination(Request("/orders")).Value));

@@ -147,10 +147,10 @@ public static class HtmlHelpers
             {
                 if (!string.IsNullOrEmpty(item.Value))
                 {
-                    int selecteditem = -1;
+                    int? selecteditem = null;
                     if (selectedItems != null && selectedItems.Count > 0)
                     {
-                        selecteditem = selectedItems.FirstOrDefault(x => x.ToString() == item.Value);
+                        selecteditem = selectedItems.Cast<int?>().FirstOrDefault(x => x.ToString() == item.Value);
                     }
                     stringBuilder.Append(string.Format("<option value='{0}' {1}>{2}</option>", WebUtility.HtmlEncode(item.Value), selecteditem.ToString() == item.Value ? "selected='selected'" : "", WebUtility.HtmlEncode(item.Text)));
                 }

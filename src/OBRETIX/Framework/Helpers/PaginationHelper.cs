@@ -57,7 +57,7 @@ public static class PaginationHelper
         {
             if (query.Key != "PageNumber")
             {
-                queryStr += $"{query.Key}={query.Value}&";
+                queryStr += $"{query.Key}={Uri.EscapeDataString(query.Value.ToString())}&";
             }
         }
 
