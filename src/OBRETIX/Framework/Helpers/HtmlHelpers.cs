@@ -28,8 +28,8 @@ public static class HtmlHelpers
         stringBuilder.Append($"<ul>");
         foreach (var item in allErrors)
         {
-            var errorMessage = WebUtility.HtmlEncode(item.ErrorMessage).Replace("&lt;br /&gt;", "<br />"); ;
-            stringBuilder.Append($"<li>" + string.Format("{0}", errorMessage) + "</li>");
+            var errorMessage = WebUtility.HtmlEncode(item.ErrorMessage).Replace("&lt;br /&gt;", "<br />");
+            stringBuilder.Append("<li>" + errorMessage + "</li>");
         }
         stringBuilder.Append($"</ul>");
         stringBuilder.Append($"</div>");
@@ -41,9 +41,8 @@ public static class HtmlHelpers
 
     public static HtmlString CustomIsActiveSelectElement(ILocalizator localizator, IQueryCollection queryStrings)
     {
-        string filter = queryStrings.Where(x => x.Key == "IsActive").FirstOrDefault().Value.ToString();
-        if (filter == null) filter = "";
-        string isActive = filter;
+        string isActive = queryStrings.Where(x => x.Key == "IsActive").FirstOrDefault().Value.ToString();
+        if (isActive == null) isActive = "";
 
         StringBuilder stringBuilder = new StringBuilder();
         stringBuilder.Append($"<select class='form-select' name='IsActive'>");
@@ -57,9 +56,8 @@ public static class HtmlHelpers
 
     public static HtmlString CustomSelectElement(ILocalizator localizator, IQueryCollection queryStrings, string name, List<SelectListItem> selectListItems, bool showAll = true)
     {
-        string filter = queryStrings.Where(x => x.Key == name).FirstOrDefault().Value.ToString();
-        if (filter == null) filter = "";
-        string @value = filter;
+        string @value = queryStrings.Where(x => x.Key == name).FirstOrDefault().Value.ToString();
+        if (@value == null) @value = "";
 
         StringBuilder stringBuilder = new StringBuilder();
         stringBuilder.Append($"<select class='form-select' name='{name}'>");
@@ -82,9 +80,8 @@ public static class HtmlHelpers
         stringBuilder.Append($"<select class='{@class}' id='{id}'>");
         foreach (var item in selectListItems)
         {
-            var selectedItemStr = selectListItems.Where(x => x.Value == selectedItem.ToString()).FirstOrDefault()?.Value?.ToString();
-            if (selectedItemStr == null) selectedItemStr = "";
-            string selected = selectedItemStr;
+            var selected = selectListItems.Where(x => x.Value == selectedItem.ToString()).FirstOrDefault()?.Value;
+            if (selected == null) selected = "";
 
             stringBuilder.Append(string.Format("<option value='{0}' {1}>{2}</option>", WebUtility.HtmlEncode(item.Value), selected == item.Value ? "selected='selected'" : "", WebUtility.HtmlEncode(item.Text)));
         }
@@ -94,9 +91,8 @@ public static class HtmlHelpers
 
     public static HtmlString CustomSingleSelectList(ILocalizator localizator, IQueryCollection queryStrings, string name, List<SelectListItem> selectListItems, bool showAll = true)
     {
-        string filter = queryStrings.Where(x => x.Key == name).FirstOrDefault().Value.ToString();
-        if (filter == null) filter = "";
-        string @value = filter;
+        string @value = queryStrings.Where(x => x.Key == name).FirstOrDefault().Value.ToString();
+        if (@value == null) @value = "";
 
         string selectedItem = null;
         foreach (var item in selectListItems)
@@ -174,12 +170,7 @@ public static class HtmlHelpers
             {
                 if (!string.IsNullOrEmpty(item.Value) || item.Text==localizator.GetKey("Global.Choose"))
                 {
-                    dynamic selecteditem = null;
-                    if (selectedItem != null)
-                    {
-                        selecteditem = selectedItem;
-                    }
-                    stringBuilder.Append(string.Format("<option value='{0}' {1}>{2}</option>", WebUtility.HtmlEncode(item.Value), (selecteditem != null && selecteditem.ToString() == item.Value) ? "selected='selected'" : "", WebUtility.HtmlEncode(item.Text)));
+                    stringBuilder.Append(string.Format("<option value='{0}' {1}>{2}</option>", WebUtility.HtmlEncode(item.Value), (selectedItem != null && selectedItem.ToString() == item.Value) ? "selected='selected'" : "", WebUtility.HtmlEncode(item.Text)));
                 }
             }
         }               
@@ -228,11 +219,11 @@ public static class HtmlHelpers
             string text = string.Empty;
             for (int k = 0; k < i; k++)
             {
-                text += string.Format("<i class='fa-solid fa-star'></i>");
+                text += "<i class='fa-solid fa-star'></i>";
             }
             for (int l = i; l < 5; l++)
             {
-                text += string.Format("<i class='fa-regular fa-star'></i>");
+                text += "<i class='fa-regular fa-star'></i>";
             }
             var selectListItem = new SelectListItem { Text = text, Value = i.ToString() };
 
@@ -250,9 +241,8 @@ public static class HtmlHelpers
     {
         string name = "PageSize";
 
-        string filter = queryStrings.Where(x => x.Key == name).FirstOrDefault().Value.ToString();
-        if (filter == null) filter = "";
-        string @value = filter;
+        string @value = queryStrings.Where(x => x.Key == name).FirstOrDefault().Value.ToString();
+        if (@value == null) @value = "";
 
         StringBuilder stringBuilder = new StringBuilder();
         stringBuilder.Append($"<select class='form-select' name='{name}'>");
