@@ -143,12 +143,12 @@ public static class HtmlHelpers
             {
                 if (!string.IsNullOrEmpty(item.Value))
                 {
-                    int? selecteditem = null;
+                    int? selectedId = null;
                     if (selectedItems != null && selectedItems.Count > 0)
                     {
-                        selecteditem = selectedItems.Cast<int?>().FirstOrDefault(x => x.ToString() == item.Value);
+                        selectedId = selectedItems.Cast<int?>().FirstOrDefault(x => x.ToString() == item.Value);
                     }
-                    stringBuilder.Append(string.Format("<option value='{0}' {1}>{2}</option>", WebUtility.HtmlEncode(item.Value), selecteditem.ToString() == item.Value ? "selected='selected'" : "", WebUtility.HtmlEncode(item.Text)));
+                    stringBuilder.Append(string.Format("<option value='{0}' {1}>{2}</option>", WebUtility.HtmlEncode(item.Value), selectedId.ToString() == item.Value ? "selected='selected'" : "", WebUtility.HtmlEncode(item.Text)));
                 }
             }
         }
@@ -181,7 +181,7 @@ public static class HtmlHelpers
 
     public static HtmlString Checkbox(ILocalizator localizator, string name, List<SelectListItem> selectListItems, string selectedItems = null)
     {
-        List<string> selecteditems = new List<string>();
+        List<string> selectedValues = new List<string>();
         if (!string.IsNullOrEmpty(selectedItems))
         {
             string[] items = selectedItems.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -189,7 +189,7 @@ public static class HtmlHelpers
             {
                 for (int i = 0; i < items.Length; i++)
                 {
-                    selecteditems.Add(items[i]);
+                    selectedValues.Add(items[i]);
                 }
             }
         }
@@ -201,8 +201,8 @@ public static class HtmlHelpers
             {
                 if (!string.IsNullOrEmpty(item.Value) || item.Text == localizator.GetKey("Global.Choose"))
                 {
-                    var chked = selecteditems.Contains(item.Value);
-                    var itemHtml = string.Format("<input type='checkbox' name='{0}' value='{1}' id='Checkbox_{0}_{1}' {3} {4} /> <label for='Checkbox_{0}_{1}'>{2}</label> <br />", name, WebUtility.HtmlEncode(item.Value), item.Text, chked ? "checked='checked'" : "", item.Disabled ? "disabled='disabled'" : "");
+                    var isChecked = selectedValues.Contains(item.Value);
+                    var itemHtml = string.Format("<input type='checkbox' name='{0}' value='{1}' id='Checkbox_{0}_{1}' {3} {4} /> <label for='Checkbox_{0}_{1}'>{2}</label> <br />", name, WebUtility.HtmlEncode(item.Value), item.Text, isChecked ? "checked='checked'" : "", item.Disabled ? "disabled='disabled'" : "");
                     stringBuilder.Append(itemHtml);
                 }
             }
