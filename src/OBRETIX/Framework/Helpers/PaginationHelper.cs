@@ -167,8 +167,8 @@ public static class PaginationHelper
         var sb = new System.Text.StringBuilder();
         sb.Append("<nav>");
         sb.Append("<ul class='pagination' style='justify-content: left !important;'>");
-        // This reduces to pageNumber > 1, so the previous link shows from page 2 on.
-        if (pagination.PageCount - (pagination.PageCount - pageNumber) > 1)
+        // The previous link shows from page 2 on.
+        if (pageNumber > 1)
         {
             sb.Append(string.Format("<li class='page-item'><a class='page-link' href='{0}'><</a></li>", url + (pageNumber - 1).ToString()));
         }
@@ -176,8 +176,8 @@ public static class PaginationHelper
         {
             sb.Append(string.Format("<li class='page-item {0}'><a class='page-link' href='{1}'>{2}</a></li>", i == pageNumber ? "active" : "", url + i.ToString(), i));
         }
-        // Equivalent to pageNumber < PageCount.
-        if (pagination.PageCount - pageNumber >= 1)
+        // The next link shows before the final page.
+        if (pageNumber < pagination.PageCount)
         {
             sb.Append(string.Format("<li class='page-item'><a class='page-link' href='{0}'>></a></li>", url + (pageNumber + 1).ToString()));
         }

@@ -20,13 +20,13 @@ public static class QueryStringHelpers
             return -1;
         }
 
-        return Convert.ToInt32(v.ToString());
+        return Convert.ToInt32(v);
     }
 
     public static string GetQueryString(IQueryCollection keyValuePairs, string key)
     {
         var v = keyValuePairs.Where(x => x.Key == key)?.FirstOrDefault().Value.ToString() ?? "";
-        return string.IsNullOrEmpty(v) ? "" : v.ToString();
+        return string.IsNullOrEmpty(v) ? "" : v;
     }
 
     public static string RemoveQueryStringByKey(string query, string key)
